@@ -1,0 +1,29 @@
+using Common.Data.Settings;
+using Common.Data.Tinnitus;
+using Common.Interfaces.Localization;
+using Common.Interfaces.Settings;
+using Common.Localization;
+using Seldavex.MvvmTools.Commands.Implementations;
+using Modules.BaseModule.ViewModels.Common;
+using System.Windows.Input;
+using Common.Interfaces.Enums;
+using static Common.Interfaces.Enums.MethodTfEnums;
+using Common.SelviTixUiElements.Module.ViewModels.Common;
+using Modules.AudModule.Tinnitus.Data;
+using static Common.Interfaces.Enums.SignalSideEnums;
+using Common.Interfaces.Enums;
+
+namespace Modules.AudModule.Tinnitus.ViewModels
+{
+    public class TinLegendViewModel : BaseLegendViewModel
+    {
+
+
+        public TinLegendViewModel(TinnitusPoint tinPoint, ICommand deleteCurveCommand = null) : base(new TinLegendItemViewModel(tinPoint),
+            deleteCurveCommand == null ? null : new LegendCommands(deleteCurveCommand)) //only add deleteCurveCommand (effectively enabling it)
+        {
+        }
+
+        public TinnitusPoint TinPoint => (m_legendItemViewModel as TinLegendItemViewModel).TinPoint;
+    }
+}
