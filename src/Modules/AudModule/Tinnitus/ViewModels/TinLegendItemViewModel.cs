@@ -1,14 +1,9 @@
 using System.ComponentModel;
 using System.Windows.Media;
 using Common.Data.Tinnitus;
-using Common.Data.Tinnitus.NoiseSignal;
 using Common.Interfaces.Enums;
-using Common.Interfaces.Localization;
-using Common.Localization;
-using Common.SelviTixUiElements.Core;
 using Common.SelviTixUiElements.Module.ViewModels.Common;
 using Seldavex.WpfGraph;
-using Drawing.Element;
 using static Common.Interfaces.Enums.SignalSideEnums;
 using Color = System.Windows.Media.Color;
 namespace Modules.AudModule.Tinnitus.ViewModels

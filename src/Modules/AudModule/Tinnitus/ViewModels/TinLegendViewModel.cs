@@ -1,15 +1,8 @@
-using Common.Data.Settings;
 using Common.Data.Tinnitus;
-using Common.Interfaces.Localization;
-using Common.Interfaces.Settings;
-using Common.Localization;
-using Seldavex.MvvmTools.Commands.Implementations;
 using Modules.BaseModule.ViewModels.Common;
 using System.Windows.Input;
 using Common.Interfaces.Enums;
-using static Common.Interfaces.Enums.MethodTfEnums;
 using Common.SelviTixUiElements.Module.ViewModels.Common;
-using Modules.AudModule.Tinnitus.Data;
 using static Common.Interfaces.Enums.SignalSideEnums;
 using Common.Interfaces.Enums;
 

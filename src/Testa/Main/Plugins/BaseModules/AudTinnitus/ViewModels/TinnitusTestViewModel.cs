@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using Common.Config.TestSettings.Aud;
 using Common.Data.Aud.Audiometry;
-using Common.Data.EventArgs;
 using Common.Data.Helpers.Calc;
 using Common.Data.Tinnitus;
 using Common.Icons;
