@@ -514,6 +514,18 @@ namespace Modules.AudModule.Tinnitus.ViewModels
 
         private void FixResult()
         {
+            if (m_result != null)
+            {
+                return;
+            }
+            m_result = new TinnitusPoint
+            {
+                Earside = Earside,
+                Frequency = Frequency,
+                IsLinked = IsLinked,
+                TransducerData = m_testVm.OutputsViewModel.CreateTransducerData(Earside.Both)
+            };
+            DataSet.TinnitusPoints.Add(m_result);
         }
 
         private ITinnitusSignal.NoiseShape[] MakeNoiseShape()

@@ -61,7 +61,10 @@ namespace Modules.AudModule.Tinnitus.ViewModels
         }
         private void OnClick(Point point)
         {
-
+            if (m_tinnitusTestViewModel.SelectedSignal != null)
+            {
+                m_tinnitusTestViewModel.SelectedSignal.Frequency = point.X;
+            }
         }
     }
 }

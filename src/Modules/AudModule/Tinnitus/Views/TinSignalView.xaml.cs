@@ -1,5 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.ComponentModel;
+using System.Windows.Input;
+using System.Windows.Media;
+using Modules.AudModule.Tinnitus.ViewModels;
 using Common.Data.Tinnitus;
 using Common.Interfaces.Enums;
 using Seldavex.WpfGraph;
@@ -21,6 +25,38 @@ namespace Modules.AudModule.Tinnitus.Views
         {
             DataContext = context;
             InitializeComponent();
+        }
+
+        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (e.OldValue is TinSignalViewModel oldSignal)
+            {
+                oldSignal.PropertyChanged -= OnSignalPropertyChanged;
+            }
+            if (e.NewValue is TinSignalViewModel newSignal)
+            {
+                newSignal.PropertyChanged += OnSignalPropertyChanged;
+            }
+            UpdateResponseLine();
+        }
+
+        private void OnSignalPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(TinSignalViewModel.Response))
+            {
+                UpdateResponseLine();
+            }
+        }
+
+        private void UpdateResponseLine()
+        {
+            var response = (DataContext as TinSignalViewModel)?.Response;
+            ResponseLine.Points = response == null ? new PointCollection() : new PointCollection(response);
+        }
+
+        private void OnMouseWheel(object sender, MouseWheelEventArgs e)
+        {
+            (DataContext as TinSignalViewModel)?.OnMouseWheelAction(e.Delta);
         }
     }
 }

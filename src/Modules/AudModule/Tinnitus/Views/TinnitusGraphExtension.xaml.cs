@@ -1,4 +1,6 @@
 using System.Windows.Controls;
+using System.Windows.Input;
+using Modules.AudModule.Tinnitus.ViewModels;
 
 
 namespace Modules.AudModule.Tinnitus.Views
@@ -17,6 +19,11 @@ namespace Modules.AudModule.Tinnitus.Views
         {
             DataContext = context;
             InitializeComponent();
+        }
+
+        private void OnMouseMove(object sender, MouseEventArgs e)
+        {
+            ((TinnitusTestViewModel)DataContext).TinnitusGraphViewModel.MousePosition = e.GetPosition(this);
         }
     }
 }

@@ -60,6 +60,7 @@ namespace Modules.AudModule.Tinnitus.ViewModels
             {
                 DeleteTinPoint((o as TinLegendItemViewModel)?.TinPoint);
             });
+            m_legendViewModels.Converter = p => new TinLegendViewModel(p, DeleteLegendItemCommand);
         }
 
 
@@ -71,7 +72,13 @@ namespace Modules.AudModule.Tinnitus.ViewModels
         public TinnitusDataSet DataSet
         {
             get { return m_tinDataSet; }
-            set { SetProperty(value, ref m_tinDataSet, nameof(DataSet)); }
+            set
+            {
+                if (SetProperty(value, ref m_tinDataSet, nameof(DataSet)))
+                {
+                    m_legendViewModels.Source = m_tinDataSet?.TinnitusPoints;
+                }
+            }
         }
 
         protected override IDataSet IDataSet
@@ -296,6 +303,10 @@ namespace Modules.AudModule.Tinnitus.ViewModels
                 base.Activate(loadDefault);
 
                 m_tinControl = m_audiometer.ActivateTinnitusControl(true);
+                foreach (var tinPoint in DataSet.TinnitusPoints)
+                {
+                    AddSignal(tinPoint);
+                }
 
                 Channel1.IsSignalPresented = IsSignalPresented;
                 Channel2.IsSignalPresented = IsSignalPresented;
@@ -418,14 +429,25 @@ namespace Modules.AudModule.Tinnitus.ViewModels
             SelectedSignal = m_signals.LastOrDefault();
             if (FollowAudiogram)
             {
-                Level = FixLevel(FindThreshold(Earside.Left, frequency) + TinSettings.ThresholdOffset ?? 70, 0);
-                Level2 = FixLevel(FindThreshold(Earside.Right, frequency) + TinSettings.ThresholdOffset ?? 70, 1);
+                if (earside.IsIntersected(Earside.Left))
+                {
+                    Level = FixLevel(FindThreshold(Earside.Left, frequency) + TinSettings.ThresholdOffset ?? 70, 0);
+                }
+                if (earside.IsIntersected(Earside.Right))
+                {
+                    Level2 = FixLevel(FindThreshold(Earside.Right, frequency) + TinSettings.ThresholdOffset ?? 70, 1);
+                }
             }
         }
 
         public void RemoveSignal(TinSignalViewModel signalVm)
         {
-
+            m_signals.Remove(signalVm);
+            m_tinControl.Signals.Remove(signalVm.Signal);
+            if (signalVm == SelectedSignal)
+            {
+                SelectedSignal = m_signals.LastOrDefault();
+            }
         }
 
         protected override void OnEarsideChanged()
@@ -608,6 +630,7 @@ namespace Modules.AudModule.Tinnitus.ViewModels
             switch (args.PropertyName)
             {
                 case nameof(TinnitusGraphViewModel.MousePosition):
+                    OnMouseMoved();
                     break;
             }
         }
@@ -913,7 +936,15 @@ namespace Modules.AudModule.Tinnitus.ViewModels
 
         private void DeleteTinPoint(TinnitusPoint point)
         {
-            
+            if (DataSet.TinnitusPoints.Remove(point))
+            {
+                DataSet.IsModified = true;
+                var signalVm = m_signals.FirstOrDefault(s => s.Result == point);
+                if (signalVm != null)
+                {
+                    signalVm.Result = null;
+                }
+            }
         }
 
         protected override ISetup GenerateSetup()
