@@ -47,9 +47,9 @@ namespace Common.Interfaces.Enums
 
     public enum TestAudioMode { Monaural, Binaural }
 
-    public enum PulseType { Continuous, ToneModulated }
+    public enum PulseType { ToneModulated }
 
-    public enum SignalType { Tone, Noise }
+    public enum SignalType { Noise }
 
     public enum OutputType { Headphones, Headset }
 

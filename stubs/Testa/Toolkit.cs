@@ -77,7 +77,7 @@ namespace Seldavex.MvvmTools.Commands
 
     public class GenericManualCommand<T> : GenericCommand<T>
     {
-        public GenericManualCommand(Action<T> execute, Func<T, bool> canExecute = null) : base(execute, canExecute)
+        public GenericManualCommand(Action<T> execute) : base(execute)
         {
         }
     }

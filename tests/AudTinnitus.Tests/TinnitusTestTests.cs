@@ -60,6 +60,21 @@ namespace AudTinnitus.Tests
             Open();
         }
 
+        /// <summary>Stores pitch at 50/60 dB, threshold at 20/25 dB, then changes the shape and stores MML at 70/80 dB.</summary>
+        private void StoreAll(TinSignalViewModel signal, Action changeShapeBeforeMml)
+        {
+            m_test.Level = 50;
+            m_test.Level2 = 60;
+            signal.StorePitch();
+            m_test.Level = 20;
+            m_test.Level2 = 25;
+            signal.StoreThreshold();
+            changeShapeBeforeMml();
+            m_test.Level = 70;
+            m_test.Level2 = 80;
+            signal.StoreMml();
+        }
+
         [Fact]
         public void ActivateAndDeactivate()
         {
@@ -162,16 +177,7 @@ namespace AudTinnitus.Tests
             signal.BandwidthHi = 1;
             signal.PulseTime = 200;
 
-            m_test.Level = 50;
-            m_test.Level2 = 60;
-            signal.StorePitch();
-            m_test.Level = 20;
-            m_test.Level2 = 25;
-            signal.StoreThreshold();
-            m_test.Level = 70;
-            m_test.Level2 = 80;
-            signal.BandwidthHi = 2;
-            signal.StoreMml();
+            StoreAll(signal, () => signal.BandwidthHi = 2);
 
             var point = Assert.Single(m_test.DataSet.TinnitusPoints);
             Assert.Same(point, signal.Result);
@@ -211,16 +217,7 @@ namespace AudTinnitus.Tests
             var signal = Open();
             signal.Bandwidth = 0.5;
             signal.Order = 2;
-            m_test.Level = 50;
-            m_test.Level2 = 60;
-            signal.StorePitch();
-            m_test.Level = 20;
-            m_test.Level2 = 25;
-            signal.StoreThreshold();
-            signal.Bandwidth = 1;
-            m_test.Level = 70;
-            m_test.Level2 = 80;
-            signal.StoreMml();
+            StoreAll(signal, () => signal.Bandwidth = 1);
             signal.Bandwidth = 3;
             signal.Order = 5;
 
