@@ -21,9 +21,17 @@ namespace Modules.AudModule.Tinnitus.Views
             InitializeComponent();
         }
 
+        // The graph view model is made with this overlay, after a binding to it would have been read.
+        private TinnitusGraphViewModel GraphViewModel => ((TinnitusTestViewModel)DataContext).TinnitusGraphViewModel;
+
         private void OnMouseMove(object sender, MouseEventArgs e)
         {
-            ((TinnitusTestViewModel)DataContext).TinnitusGraphViewModel.MousePosition = e.GetPosition(this);
+            GraphViewModel.MousePosition = e.GetPosition(this);
+        }
+
+        private void OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            GraphViewModel.ClickCommand.Execute(e.GetPosition(this));
         }
     }
 }
