@@ -227,6 +227,11 @@ namespace AudTinnitus.Tests
             Assert.Equal((70.0, 80.0, 1.0, 2), (signal.Level, signal.Level2, signal.Bandwidth, signal.Order));
             signal.RestoreThresholdCommand.Execute(null);
             Assert.Equal((20.0, 25.0, 0.5, 2), (signal.Level, signal.Level2, signal.Bandwidth, signal.Order));
+
+            signal.IsLinked = false;
+            signal.BandwidthHi = 3;
+            signal.RestorePitchCommand.Execute(null);
+            Assert.Equal((0.5, 0.5), (signal.BandwidthLo, signal.BandwidthHi));
         }
 
         [Fact]
@@ -275,6 +280,14 @@ namespace AudTinnitus.Tests
             Assert.Same(reloaded, m_test.SelectedSignal);
             Assert.Same(signal.Result, reloaded.Result);
             Assert.Equal((50.0, 60.0), (reloaded.Level, reloaded.Level2));
+        }
+
+        [Fact]
+        public void Reload_RightEarPointGetsItsRightLevelBack()
+        {
+            OpenWithStoredPoints(Earside.Right, 1000);
+
+            Assert.Equal(60, m_test.SelectedSignal.Level2);
         }
 
         [Fact]

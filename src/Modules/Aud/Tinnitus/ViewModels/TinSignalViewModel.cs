@@ -624,8 +624,8 @@ namespace Modules.AudModule.Tinnitus.ViewModels
             {
                 BandwidthLo = noiseShape[0].Bandwidth;
                 OrderLo = m_signal.AttenuationToOrder(noiseShape[0].Slope);
-                BandwidthHi = noiseShape[1].Bandwidth;
-                OrderHi = m_signal.AttenuationToOrder(noiseShape[1].Slope);
+                BandwidthHi = noiseShape[noiseShape.Length - 1].Bandwidth;
+                OrderHi = m_signal.AttenuationToOrder(noiseShape[noiseShape.Length - 1].Slope);
             }
         }
 
@@ -645,7 +645,7 @@ namespace Modules.AudModule.Tinnitus.ViewModels
             {
                 Level = m_result.LeftLevel.Value;
             }
-            if (IsBinaural)
+            if (Earside.IsIntersected(Earside.Right))
             {
                 if (m_result.RightLevel != null)
                 {
@@ -666,7 +666,7 @@ namespace Modules.AudModule.Tinnitus.ViewModels
             {
                 Level = m_result.LeftThreshold.Value;
             }
-            if (IsBinaural)
+            if (Earside.IsIntersected(Earside.Right))
             {
                 if (m_result.RightThreshold != null)
                 {
@@ -687,7 +687,7 @@ namespace Modules.AudModule.Tinnitus.ViewModels
             {
                 Level = m_result.LeftMml.Value;
             }
-            if (IsBinaural)
+            if (Earside.IsIntersected(Earside.Right))
             {
                 if (m_result.RightMml != null)
                 {

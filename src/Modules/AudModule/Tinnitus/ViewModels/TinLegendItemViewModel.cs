@@ -43,8 +43,8 @@ namespace Modules.AudModule.Tinnitus.ViewModels
                 }
                 else
                 {
-                    str += string.Format(", Bandwidth: {0:F2}:{1:F2}", m_tinPoint.NoiseShape[0].Bandwidth, m_tinPoint.NoiseShape[1].Bandwidth);
-                    str += string.Format(", Slope: {0:F0}:{1:F0}:dB", m_tinPoint.NoiseShape[0].Slope, m_tinPoint.NoiseShape[1].Slope);
+                    str += string.Format(", Bandwidth: {0:F2}:{1:F2}", m_tinPoint.NoiseShape[0].Bandwidth, m_tinPoint.NoiseShape[m_tinPoint.NoiseShape.Length - 1].Bandwidth);
+                    str += string.Format(", Slope: {0:F0}:{1:F0}:dB", m_tinPoint.NoiseShape[0].Slope, m_tinPoint.NoiseShape[m_tinPoint.NoiseShape.Length - 1].Slope);
                 }
             }
 
