@@ -46,18 +46,18 @@ namespace Modules.AudModule.Tinnitus.ViewModels
 
         protected override int RoundFrequency(double doubleValue)
         {
-            int volume = (int)Math.Round(doubleValue, MidpointRounding.AwayFromZero);
-            if (volume < m_startFrequency) volume = m_startFrequency;
-            if (volume > m_stopFrequency) volume = m_stopFrequency;
-            return volume;
+            int frequency = (int)Math.Round(doubleValue, MidpointRounding.AwayFromZero);
+            if (frequency < m_startFrequency) frequency = m_startFrequency;
+            if (frequency > m_stopFrequency) frequency = m_stopFrequency;
+            return frequency;
         }
 
         protected override int RoundLevel(double doubleValue)
         {
-            int volume = (int)Math.Round(doubleValue);
-            if (volume < m_startLevel) volume = m_startLevel;
-            if (volume > m_stopLevel) volume = m_stopLevel;
-            return volume;
+            int level = (int)Math.Round(doubleValue);
+            if (level < m_startLevel) level = m_startLevel;
+            if (level > m_stopLevel) level = m_stopLevel;
+            return level;
         }
         private void OnClick(Point point)
         {

@@ -724,17 +724,17 @@ namespace Modules.AudModule.Tinnitus.ViewModels
             {
                 bins = 3;
             }
-            var fl = Calc.Index2Frequency(Calc.Frequency2Index(SelectedSignal.Frequency, bins, m_tinGraphViewModel.GraphXMin) + dir, bins, m_tinGraphViewModel.GraphXMin);
-            if (fl < m_tinGraphViewModel.GraphXMin)
+            var frequency = Calc.Index2Frequency(Calc.Frequency2Index(SelectedSignal.Frequency, bins, m_tinGraphViewModel.GraphXMin) + dir, bins, m_tinGraphViewModel.GraphXMin);
+            if (frequency < m_tinGraphViewModel.GraphXMin)
             {
-                fl = m_tinGraphViewModel.GraphXMin;
+                frequency = m_tinGraphViewModel.GraphXMin;
             }
-            else if (fl > m_tinGraphViewModel.GraphXMax)
+            else if (frequency > m_tinGraphViewModel.GraphXMax)
             {
-                fl = m_tinGraphViewModel.GraphXMax;
+                frequency = m_tinGraphViewModel.GraphXMax;
             }
 
-            SelectedSignal.Frequency = fl;
+            SelectedSignal.Frequency = frequency;
         }
 
         public override bool CommandExecuter(Commands command, bool repeat)
@@ -815,14 +815,14 @@ namespace Modules.AudModule.Tinnitus.ViewModels
             {
                 return;
             }
-            var bw = Mouse.RightButton == MouseButtonState.Pressed || Mouse.MiddleButton == MouseButtonState.Pressed;
+            var changeBandwidth = Mouse.RightButton == MouseButtonState.Pressed || Mouse.MiddleButton == MouseButtonState.Pressed;
             var sign = delta > 0 ? 1 : -1;
 
-            var val = bw ? 0.05 * sign : -sign;
+            var val = changeBandwidth ? 0.05 * sign : -sign;
 
             if (signalVm.IsLinked)
             {
-                if (bw)
+                if (changeBandwidth)
                 {
                     signalVm.Bandwidth += val;
                 }
@@ -835,7 +835,7 @@ namespace Modules.AudModule.Tinnitus.ViewModels
 
             if (TinnitusGraphViewModel.MousePosition.X > SelectedSignal.Frequency)
             {
-                if (bw)
+                if (changeBandwidth)
                 {
                     signalVm.BandwidthHi += val;
                 }
@@ -847,7 +847,7 @@ namespace Modules.AudModule.Tinnitus.ViewModels
                 return;
             }
 
-            if (bw)
+            if (changeBandwidth)
             {
                 signalVm.BandwidthLo += val;
             }
