@@ -4,7 +4,6 @@ using System.Windows.Input;
 using Common.Interfaces.Enums;
 using Common.SelviTixUiElements.Module.ViewModels.Common;
 using static Common.Interfaces.Enums.SignalSideEnums;
-using Common.Interfaces.Enums;
 
 namespace Modules.AudModule.Tinnitus.ViewModels
 {

@@ -264,9 +264,8 @@ namespace Modules.AudModule.Tinnitus.ViewModels
                 {
                     return;
                 }
-                double slope = m_signal.OrderToAttenuation(Adjust(value, OrderRange));
                 ITinnitusSignal.NoiseShape noise = m_signal.GetNoise(0);
-                noise.Slope = slope;
+                noise.Slope = m_signal.OrderToAttenuation(Adjust(value, OrderRange));
                 m_signal.SetNoise(noise, 2);
                 UpdateSignal(noise, 2, 2);
             }
@@ -284,9 +283,8 @@ namespace Modules.AudModule.Tinnitus.ViewModels
                 {
                     return;
                 }
-                double slope = m_signal.OrderToAttenuation(Adjust(value, OrderRange));
                 ITinnitusSignal.NoiseShape noise = m_signal.GetNoise(0);
-                noise.Slope = slope;
+                noise.Slope = m_signal.OrderToAttenuation(Adjust(value, OrderRange));
                 m_signal.SetNoise(noise, IsLinked ? 2 : 0);
                 UpdateSignal(noise, 0, 2);
             }
@@ -304,9 +302,8 @@ namespace Modules.AudModule.Tinnitus.ViewModels
                 {
                     return;
                 }
-                double slope = m_signal.OrderToAttenuation(Adjust(value, OrderRange));
                 ITinnitusSignal.NoiseShape noise = m_signal.GetNoise(1);
-                noise.Slope = slope;
+                noise.Slope = m_signal.OrderToAttenuation(Adjust(value, OrderRange));
                 UpdateSignal(noise, 1, 2);
             }
         }

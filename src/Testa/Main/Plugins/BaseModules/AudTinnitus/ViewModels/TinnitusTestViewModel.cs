@@ -48,7 +48,7 @@ namespace Modules.AudModule.Tinnitus.ViewModels
         private bool m_playAll;
         private int m_pulseTime;
         private readonly ConverterObservableCollection<TinnitusPoint, TinLegendViewModel> m_legendViewModels = new ConverterObservableCollection<TinnitusPoint, TinLegendViewModel>(false);
-        public IList<TinnitusType> TinnitusTypes { get; } = ((TinnitusType[])Enum.GetValues(typeof(TinnitusType))).Cast<TinnitusType>().Where(t => t!=TinnitusType.None).ToList();
+        public IList<TinnitusType> TinnitusTypes { get; } = Enum.GetValues(typeof(TinnitusType)).Cast<TinnitusType>().Where(t => t!=TinnitusType.None).ToList();
 
         public TinnitusTestViewModel(IModuleController moduleController, BaseAudViewModel audViewModel)
             : base(TestId.Tinnitus, moduleController, audViewModel)
@@ -391,17 +391,14 @@ namespace Modules.AudModule.Tinnitus.ViewModels
 
         private void AddSignal()
         {
-            var signalVm = m_selectedSignal;
-            AddSignal(signalVm?.Earside.SingleOrDefault(Earside.Left) ?? Earside.SingleOrDefault(Earside.Left), 1000, 0.2, 0);
+            AddSignal(m_selectedSignal?.Earside.SingleOrDefault(Earside.Left) ?? Earside.SingleOrDefault(Earside.Left), 1000, 0.2, 0);
         }
 
         private void AddSignal(TinnitusPoint tinPoint)
         {
             var tinSignal = m_tinControl.CreateSignal();
-            {
-                m_tinControl.Signals.Add(tinSignal);
-                m_signals.Add(new TinSignalViewModel(this, tinSignal,tinPoint));
-            }
+            m_tinControl.Signals.Add(tinSignal);
+            m_signals.Add(new TinSignalViewModel(this, tinSignal,tinPoint));
         }
 
         private void AddSignal(Earside earside, double frequency, double bandwidth, int order, double? bandwidthHi = null, int? orderHi = null)
